@@ -72,10 +72,6 @@ namespace Cyrivik.APICore
                     // time as Add, CancelTask or CancelAllTasks on the same List, which has no
                     // lock.
                     SafePoolRemoval(TheOperation);
-                    // This clears the captured variable that is shared with the return statement
-                    // below. If the continuation runs first, reading TaskId there throws
-                    // NullReferenceException.
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -256,7 +252,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -301,7 +296,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
 
@@ -336,7 +330,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -367,7 +360,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -406,7 +398,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -443,7 +434,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -479,7 +469,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -516,7 +505,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -553,7 +541,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -588,7 +575,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -623,7 +609,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -660,7 +645,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)
@@ -699,7 +683,6 @@ namespace Cyrivik.APICore
                 {
                     t.Dispose();
                     SafePoolRemoval(TheOperation);
-                    TheOperation = null;
                 });
             }
             catch (AggregateException exAgg)

@@ -19,6 +19,7 @@ namespace Cyrivik.APICore.Operations
         private string ObtainedJSONResult = string.Empty;
         private readonly FileSystemObject _ParentFolderDefination;
         private readonly bool _GetEverything;
+        private readonly FileSystemObjectCollection _ListedObjects = new FileSystemObjectCollection();
         public FileSystemObjectLoadingCompletedEventHandler onLoadingCompleted;
 
         /// <summary>
@@ -84,6 +85,7 @@ namespace Cyrivik.APICore.Operations
                 ListedFSO.SharedBy = fsoNode.SharedBy;
                 ListedFSO.SharedOn = fsoNode.ShareDateUtc;
             }
+            _ListedObjects.Add(ListedFSO);
         }
 
         /// <summary>
@@ -134,7 +136,7 @@ namespace Cyrivik.APICore.Operations
 
         /// <summary>
         /// Packs the outcome with the parent folder's id and area so the handler can tell which
-        /// listing finished.
+        /// listing finished, and the objects listed.
         /// </summary>
         private void HintEvent(Exception SourceExp, OperationResultSource ResultSource, OperationExitStatus StatusSource)
         {
@@ -146,6 +148,7 @@ namespace Cyrivik.APICore.Operations
                     TaskId = TaskId,
                     ParentFolderID = _ParentFolderDefination.Id,
                     ParentFileSystemType = _ParentFolderDefination.FileSystemType,
+                    FileSystemObjects = _ListedObjects,
                 }, _GetEverything);
         }
 

@@ -8,7 +8,7 @@ using System.Text;
 using System.IO;
 using System.Security.Cryptography;
 
-namespace Cyrivik.OfficeCloud.UI.Logica
+namespace Cyrivik.APICore.HelperExtensions
 {
     public static class StringExtensions
     {

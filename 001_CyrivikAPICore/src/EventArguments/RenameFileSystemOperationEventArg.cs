@@ -1,0 +1,9 @@
+namespace Cyrivik.APICore.EventArguments
+{
+    /// <summary>
+    /// Contains the results of renaming a file system object
+    /// </summary>
+    public class RenameFileSystemOperationEventArg : RemoteOperationEventArg
+    {
+    }
+}
