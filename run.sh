@@ -33,7 +33,9 @@ install() {
 
 display() {
     if [ -z "${DISPLAY:-}" ]; then
-        export DISPLAY=:97
+        local n=99
+        while [ -e "/tmp/.X$n-lock" ]; do n=$((n + 1)); done
+        export DISPLAY=":$n"
         Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 &
         STARTED+=($!)
         sleep 1

@@ -1218,7 +1218,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                 List<FileSystemObject> fsoAll = null;
                 // A string tag marks a space root node, whose cached listing is stored under id 0.
                 if (folderNode.Tag is string) fsoAll = fsc.Files(0, FileSystemType.GetFileSystemType(folderNode.Tag as string));
-                else fsoAll = this.fsc.Files((folderNode.Tag as FileSystemObject).Id, FileSystemType.GetFileSystemType(folderNode.Tag as string));
+                else fsoAll = this.fsc.Files((folderNode.Tag as FileSystemObject).Id, (folderNode.Tag as FileSystemObject).FileSystemType);
                 // The grid shows files only. Each must pass the extension filter, and it must be
                 // downloadable in Open mode or writable in Save mode. A folder that has not been
                 // cached yet leaves the grid empty.

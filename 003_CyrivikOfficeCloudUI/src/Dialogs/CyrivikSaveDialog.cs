@@ -5,11 +5,9 @@ using Cyrivik.APICore.Objects;
 using Cyrivik.OfficeCloud.UI.Events;
 using Cyrivik.APICore.EventArguments;
 using Cyrivik.OfficeCloud.UI.Logica;
-using Cyrivik.OfficeCloud.UI.UIActionResults;
 using Cyrivik.APICore;
 using Cyrivik.APICore.Events;
 using Cyrivik.APICore.TypeSafeEnums;
-using Cyrivik.APICore.Exceptions;
  
 
 namespace Cyrivik.OfficeCloud.UI.Dialogs
