@@ -59,7 +59,7 @@ namespace Cyrivik.APICore
             var TheOperation = new AuthenticationOperation(ref _User, _Password) { onProgressReport = ProgressReport, onAuthenticationCompleted = onAuthenticationCompleted };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 // InnerTask is read right after StartNew returns and may not have started yet, so
                 // it must already exist once the operation is constructed. The continuation
@@ -68,9 +68,8 @@ namespace Cyrivik.APICore
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
                     t.Dispose();
-                    // The continuation runs on a pool thread, so removal can happen at the same
-                    // time as Add, CancelTask or CancelAllTasks on the same List, which has no
-                    // lock.
+                    // The continuation runs on a pool thread, at the same time as Add, CancelTask or
+                    // CancelAllTasks, so every use of the pool locks it.
                     SafePoolRemoval(TheOperation);
                 });
             }
@@ -208,13 +207,14 @@ namespace Cyrivik.APICore
         }
 
         /// <summary>
-        /// Contains followed by Remove is not atomic. With no lock, two removals racing with an Add
-        /// can still break the list.
+        /// Contains and Remove run under the pool's lock, so removals racing with an Add or a
+        /// cancel cannot break the list.
         /// </summary>
         void SafePoolRemoval(BaseOperation ToRemove)
         {
-            if (OperationPool.Contains(ToRemove))
-                OperationPool.Remove(ToRemove);
+            lock (OperationPool)
+                if (OperationPool.Contains(ToRemove))
+                    OperationPool.Remove(ToRemove);
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace Cyrivik.APICore
             var TheOperation = new LoadingFileObjectOperation(LoadingDescription, GetEverything, _User.APIKey) { onProgressReport = onOperationProgressReport, onLoadingCompleted = onOperationCompleted };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 // StartNew only queues Start, so the try block catches setup errors here, not
                 // failures inside the operation. Those must come back through the completion
                 // handler.
@@ -290,7 +290,7 @@ namespace Cyrivik.APICore
             var TheOperation = new VersionCheckOperation(AppId, Version) { onProgressReport = onOperationProgressReport, onVersionCheckCompleted = onOperationCompleted };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -324,7 +324,7 @@ namespace Cyrivik.APICore
             var TheOperation = new AllowedExtensionsOperation(_User.APIKey) { onProgressReport = onOperationProgressReport, onAllowedExtensionsCompleted = onOperationCompleted };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -354,7 +354,7 @@ namespace Cyrivik.APICore
             var TheOperation = new ListingFileObjectOperation(cSpace, cShareID, cParentID, GetEverything, _User.APIKey) { onProgressReport = onOperationProgressReport, onListingCompleted = onOperationCompleted };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -392,7 +392,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -428,7 +428,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -463,7 +463,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -499,7 +499,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -535,7 +535,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -569,7 +569,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -603,7 +603,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -639,7 +639,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -677,7 +677,7 @@ namespace Cyrivik.APICore
             };
             try
             {
-                OperationPool.Add(TheOperation);
+                lock (OperationPool) OperationPool.Add(TheOperation);
                 OperationFactory.StartNew(() => TheOperation.Start());
                 TheOperation.InnerTask.ContinueWith(t =>
                 {
@@ -709,7 +709,8 @@ namespace Cyrivik.APICore
         {
             // SingleOrDefault throws InvalidOperationException if two pooled operations share a
             // TaskId. Ids that are not in the pool, or already removed, are ignored.
-            var TheTask = OperationPool.SingleOrDefault(where => where.TaskId == TaskId);
+            BaseOperation TheTask;
+            lock (OperationPool) TheTask = OperationPool.SingleOrDefault(where => where.TaskId == TaskId);
             if (TheTask != null)
             {
                 // Cancel is only called while the task is running and the operation reports
@@ -729,10 +730,10 @@ namespace Cyrivik.APICore
         /// </summary>
         public void CancelAllTasks()
         {
-            // ForEach throws InvalidOperationException if a completion continuation removes an
-            // item during the loop. CancelAllTokenSource is never cancelled here, so queued
-            // operations still start.
-            OperationPool.ForEach(Item =>
+            // The pool is locked for the loop, so no completion continuation removes an item
+            // during it. CancelAllTokenSource is never cancelled here, so queued operations still
+            // start.
+            lock (OperationPool) OperationPool.ForEach(Item =>
             {
                 if (Item != null)
                 {

@@ -283,7 +283,7 @@ namespace Cyrivik.Tests
                 }, (r, all) => Done(r));
                 Returned.Set();
             });
-            Assert.Equal(OperationExitStatus.Canceled, Canceled.Status);
+            Assert.True(Canceled.Status == OperationExitStatus.Canceled, "" + Canceled.Error);
             Assert.IsAssignableFrom<OperationCanceledException>(Canceled.Error);
 
             var All = Await<VersionCheckCompletedEventArg>(Done => Api.CheckClientVersion("officeplugin", "1.0.0.0", Progress =>
