@@ -64,6 +64,15 @@ case "${1:-}" in
         build
         dotnet test "$ROOT/CyrivikOfficeCloud.sln" --no-build -nologo
         ;;
+    start)
+        case "${2:-}" in word|excel|powerpoint) ;; *) echo "usage: bash run.sh start word|excel|powerpoint [FILE]" >&2; exit 2 ;; esac
+        file=()
+        [ -n "${3:-}" ] && file=("$(realpath -m "$3")")
+        display
+        build
+        service_background
+        mono "$ROOT/stubs/OfficeHost/$BIN/OfficeHost.exe" "$2" "${file[@]}"
+        ;;
     service)
         build
         cd "$ROOT/stubs/CyrivikService/$BIN"

@@ -40,7 +40,7 @@ namespace Cyrivik.Tests
         /// <summary>
         /// Fills in the login dialog and presses Log in.
         /// </summary>
-        static void LogIn(CyrivikLoginDialog Dialog, string UserName, string Password)
+        internal static void LogIn(CyrivikLoginDialog Dialog, string UserName, string Password)
         {
             WaitUntil(() => Find<Button>(Dialog, "btnLogin").CanSelect, "the login dialog to take input");
             Post(() =>
@@ -85,7 +85,7 @@ namespace Cyrivik.Tests
         /// <summary>
         /// Clicks the node at the path and waits until the grid is filled again for it.
         /// </summary>
-        static void OpenNode(CyrivikBrowserDialog Browser, params string[] Path)
+        internal static void OpenNode(CyrivikBrowserDialog Browser, params string[] Path)
         {
             var Tree = Find<TreeView>(Browser, "tvFolders");
             // The listings that the dialog starts for the spaces refresh the grid when they end.
@@ -95,7 +95,7 @@ namespace Cyrivik.Tests
             WaitUntil(() => Find<DataGridView>(Browser, "dgFiles").Enabled && Find<DataGridView>(Browser, "dgFiles").DataSource != null, "the grid of " + string.Join("/", Path));
         }
 
-        static void SelectFile(CyrivikBrowserDialog Browser, string DocumentFullname)
+        internal static void SelectFile(CyrivikBrowserDialog Browser, string DocumentFullname)
         {
             Run(() =>
             {

@@ -80,9 +80,9 @@ namespace Cyrivik.Tests
             WaitFor(() => Condition() ? "" : null, What);
         }
 
-        public static T OpenForm<T>() where T : Form
+        public static T OpenForm<T>(Func<T, bool> Match = null) where T : Form
         {
-            return WaitFor(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible), typeof(T).Name);
+            return WaitFor(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (Match == null || Match(f))), typeof(T).Name);
         }
 
         /// <summary>
@@ -103,6 +103,17 @@ namespace Cyrivik.Tests
         public static T Find<T>(Control Parent, string Name) where T : Control
         {
             return (T)Parent.Controls.Find(Name, true).Single();
+        }
+
+        /// <summary>
+        /// The one control of the type below Parent that matches, for forms whose controls have no
+        /// names.
+        /// </summary>
+        public static T Find<T>(Control Parent, Func<T, bool> Match) where T : Control
+        {
+            Func<Control, System.Collections.Generic.IEnumerable<Control>> All = null;
+            All = c => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(All(k)));
+            return All(Parent).OfType<T>().Single(Match);
         }
 
         /// <summary>

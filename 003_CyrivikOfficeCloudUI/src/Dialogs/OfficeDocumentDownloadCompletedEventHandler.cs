@@ -1,7 +1,6 @@
 using Cyrivik.APICore.EventArguments;
-using Cyrivik.APICore.Objects;
 
-namespace Cyrivik.OfficeCloud.UI.Events
+namespace Cyrivik.OfficeCloud.UI.Dialogs
 {
     /// <summary>
     /// EventHandler for the download of a cloud file for Office, saved as LocalFolder/FileName;

@@ -1,7 +1,6 @@
 using Cyrivik.APICore.EventArguments;
-using Cyrivik.APICore.Objects;
 
-namespace Cyrivik.OfficeCloud.UI.Events
+namespace Cyrivik.OfficeCloud.UI.Dialogs
 {
     /// <summary>
     /// EventHandler for the upload of an Office document to the cloud; impart tells whether the
