@@ -13,6 +13,8 @@ BIN=bin/Debug/net48
 # The code joins paths with backslashes; Mono maps them. The API core's event log goes to files.
 export MONO_IOMAP=all
 export MONO_EVENTLOG_TYPE="local:$HOME/.cyrivik/eventlog"
+# The stand-in of the native ldmsinst.dll, where Mono looks for DllImport("ldmsinst.dll").
+export LD_LIBRARY_PATH="$ROOT/stubs/ldmsinst/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 
 STARTED=()
 cleanup() { for pid in "${STARTED[@]}"; do kill "$pid" 2>/dev/null || true; done; }
@@ -43,6 +45,8 @@ display() {
 }
 
 build() {
+    mkdir -p "$ROOT/stubs/ldmsinst/bin"
+    gcc -shared -fPIC -O2 -o "$ROOT/stubs/ldmsinst/bin/libldmsinst.so" "$ROOT/stubs/ldmsinst/ldmsinst.c"
     dotnet build "$ROOT/CyrivikOfficeCloud.sln" -nologo -v q "$@"
 }
 
