@@ -15,7 +15,7 @@ namespace Cyrivik.APICore.Operations
         public CommentFileSystemObjectCompletedEventHandler onCommentCompleted;
 
         public CommentOnFileSystemObjectOperation(FileSystemObject TargetObject, string Comment, string APIKey)
-            : base(TargetObject, APIKey, Settings.Default.Interface_Comment, "Comment failed.", "comment", Comment)
+            : base(TargetObject.FileSystemType.ToString(), ObjectQuery(TargetObject), APIKey, Settings.Default.Interface_Comment, "Comment failed.", "comment", Comment)
         {
             TaskType = OperationType.Comment;
         }

@@ -15,7 +15,7 @@ namespace Cyrivik.APICore.Operations
         public DeleteFileSystemObjectCompletedEventHandler onDeleteCompleted;
 
         public DeleteFileSystemObjectOperation(FileSystemObject TargetObject, string APIKey)
-            : base(TargetObject, APIKey, Settings.Default.Interface_Delete, "Delete failed.")
+            : base(TargetObject.FileSystemType.ToString(), ObjectQuery(TargetObject), APIKey, Settings.Default.Interface_Delete, "Delete failed.")
         {
             TaskType = OperationType.DeleteFileSystemObject;
         }

@@ -8,23 +8,36 @@ using Cyrivik.APICore.TypeSafeEnums;
 namespace Cyrivik.APICore.Operations
 {
     /// <summary>
-    /// An operation on one folder or file that posts to one interface of the service and reports
-    /// only how it ended: rename, delete and comment.
+    /// An operation on folders or files that posts to one interface of the service for an area and
+    /// reports only how it ended: rename, delete, comment and move.
     /// </summary>
     public abstract class FileSystemObjectCommandOperation<TResult> : BaseOperation where TResult : RemoteOperationEventArg, new()
     {
-        private readonly FileSystemObject _TargetObject;
+        private readonly string _Space;
+        private readonly string _Query;
         private readonly string _Interface;
         private readonly string _FailureText;
         private readonly string[] _FormItems;
 
-        protected FileSystemObjectCommandOperation(FileSystemObject TargetObject, string APIKey, string Interface, string FailureText, params string[] FormItems)
+        /// <summary>
+        /// The query is what follows the common parameters, such as ObjectQuery's.
+        /// </summary>
+        protected FileSystemObjectCommandOperation(string Space, string Query, string APIKey, string Interface, string FailureText, params string[] FormItems)
             : base(APIKey)
         {
-            _TargetObject = TargetObject;
+            _Space = Space;
+            _Query = Query;
             _Interface = Interface;
             _FailureText = FailureText;
             _FormItems = FormItems;
+        }
+
+        /// <summary>
+        /// The query that names one folder or file: its share and its id.
+        /// </summary>
+        protected static string ObjectQuery(FileSystemObject TargetObject)
+        {
+            return "&share={0}&object={1}".FormatInvariant(TargetObject.ShareId, TargetObject.Id);
         }
 
         /// <summary>
@@ -41,7 +54,7 @@ namespace Cyrivik.APICore.Operations
             {
                 ReportProgress(0);
                 InnerCancelToken.ThrowIfCancellationRequested();
-                PostToService(_Interface, _TargetObject.FileSystemType.ToLowerString(), "&share={0}&object={1}".FormatInvariant(_TargetObject.ShareId, _TargetObject.Id), _FailureText, _FormItems);
+                PostToService(_Interface, _Space, _Query, _FailureText, _FormItems);
                 ReportProgress(100);
                 HintEvent(null, OperationExitStatus.Success);
             }

@@ -15,7 +15,7 @@ namespace Cyrivik.APICore.Operations
         public RenameFileSystemObjectCompletedEventHandler onRenameCompleted;
 
         public RenameFileSystemObjectOperation(FileSystemObject TargetObject, string NewName, string APIKey)
-            : base(TargetObject, APIKey, Settings.Default.Interface_Rename, "Rename failed.", "name", NewName)
+            : base(TargetObject.FileSystemType.ToString(), ObjectQuery(TargetObject), APIKey, Settings.Default.Interface_Rename, "Rename failed.", "name", NewName)
         {
             TaskType = OperationType.RenameFileSystemObject;
         }
