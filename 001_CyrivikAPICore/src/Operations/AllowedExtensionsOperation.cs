@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cyrivik.APICore.Enums;
 using Cyrivik.APICore.EventArguments;
 using Cyrivik.APICore.Events;
-using Cyrivik.APICore.HelperExtensions;
 using Cyrivik.APICore.Properties;
 using Cyrivik.APICore.Support;
 using Cyrivik.APICore.TypeSafeEnums;
@@ -35,12 +34,7 @@ namespace Cyrivik.APICore.Operations
             {
                 ReportProgress(0);
                 InnerCancelToken.ThrowIfCancellationRequested();
-                PostSubmitter Submitter = new PostSubmitter()
-                {
-                    Url = Settings.Default.ServiceBaseURL + Settings.Default.Interface_AllowedExtensions + Settings.Default.ServiceCommonParams.FormatInvariant(APIKey, string.Empty),
-                    Type = PostTypeEnum.Get
-                };
-                JObject Reply = JsonClassHelper.ReadReply(Submitter.Post(), "Allowed extensions failed.");
+                JObject Reply = PostToService(Settings.Default.Interface_AllowedExtensions, string.Empty, string.Empty, "Allowed extensions failed.");
                 foreach (JObject Extension in Reply["result"])
                 {
                     Result.AllowedExtensions.Add(JsonClassHelper.ReadString(Extension["extension"]));
