@@ -106,7 +106,14 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
 
         private void lnkRelease_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start(this.lnkRelease.Text);
+            try
+            {
+                Process.Start(this.lnkRelease.Text);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
     }
 }
