@@ -162,7 +162,7 @@ namespace CyrivikService
         JObject Describe(User Caller, Node n)
         {
             var Kids = TheStore.Objects.Where(c => c.Parent == n.Id && c.Space == n.Space).ToList();
-            Share TheShare = n.Space == "shared" ? TheStore.Shares.Single(s => s.Id == n.Owner) : null;
+            Share TheShare = TheStore.ShareOf(n);
             Func<int, string> Name = Id => TheStore.Users.Where(u => u.Id == Id).Select(u => u.Name).FirstOrDefault();
             return new JObject(
                 new JProperty("object_id", n.Id), new JProperty("object_type_id", n.IsFolder ? 1 : 2),

@@ -169,7 +169,7 @@ namespace CyrivikService
             return SignIn(ApiKey ?? "", null, null);
         }
 
-        Share ShareOf(Node TheNode)
+        public Share ShareOf(Node TheNode)
         {
             return TheNode.Space == "shared" ? Shares.Single(s => s.Id == TheNode.Owner) : null;
         }
@@ -263,8 +263,7 @@ namespace CyrivikService
                 int Dot = FileName.LastIndexOf('.');
                 File = new Node()
                 {
-                    Id = ++LastId, Space = Space, Parent = Target, CreatedBy = Who.Id, CreatedOn = DateTime.Now,
-                    Owner = Into != null ? Into.Owner : Space == "company" ? Who.AccountId : Who.Id,
+                    Id = ++LastId, Space = Space, Parent = Target, CreatedBy = Who.Id, CreatedOn = DateTime.Now, Owner = OwnerIn(Who, Space, Into),
                     Title = Dot > 0 ? FileName.Substring(0, Dot) : FileName,
                     Type = Dot > 0 ? FileName.Substring(Dot + 1) : ""
                 };
@@ -278,6 +277,15 @@ namespace CyrivikService
         #endregion
 
         #region Folders and objects
+        /// <summary>
+        /// The owner of a new object in a folder, or at the top of the area (Into null): the
+        /// account for Company, the user for Personal.
+        /// </summary>
+        int OwnerIn(User Who, string Space, Node Into)
+        {
+            return Into != null ? Into.Owner : Space == "company" ? Who.AccountId : Who.Id;
+        }
+
         public Node CreateFolder(User Who, string Space, int Parent, string Name)
         {
             Node Into = Find(Who, Space, Parent, true);
@@ -287,7 +295,7 @@ namespace CyrivikService
             var Folder = new Node()
             {
                 Id = ++LastId, Space = Space, Parent = Parent, Title = Name, IsFolder = true, CreatedBy = Who.Id, ModifiedBy = Who.Id,
-                Owner = Into != null ? Into.Owner : Space == "company" ? Who.AccountId : Who.Id, CreatedOn = DateTime.Now, UpdatedOn = DateTime.Now
+                Owner = OwnerIn(Who, Space, Into), CreatedOn = DateTime.Now, UpdatedOn = DateTime.Now
             };
             Objects.Add(Folder);
             return Folder;

@@ -1,7 +1,6 @@
 // Stand-in for the documents of Word, Excel and PowerPoint: a document is a local file, or an
 // untitled one until it is saved; its custom properties are a real collection kept in memory.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
@@ -54,13 +53,12 @@ namespace OfficeStandIn
     }
 
     /// <summary>
-    /// The documents open in a host; Open adds one and makes it the active one. A host starts with
+    /// The documents open in a host; Open makes the opened one the active one. A host starts with
     /// one untitled document.
     /// </summary>
     internal class HostDocuments<T> where T : HostDocument
     {
         private readonly Func<string, T> Create;
-        private readonly List<T> Opened = new List<T>();
 
         public HostDocuments(Func<string, T> Create, string UntitledName)
         {
@@ -73,7 +71,6 @@ namespace OfficeStandIn
         public T Open(string FileName)
         {
             Active = Create(FileName);
-            Opened.Add(Active);
             return Active;
         }
     }
