@@ -199,10 +199,10 @@ namespace Cyrivik.APICore
             int WorkerThreads, CompletionPortThreads;
             ThreadPool.GetMinThreads(out WorkerThreads, out CompletionPortThreads);
             System.Console.WriteLine("Idle worker threads: " + WorkerThreads);
-            // Raises the minimum worker thread count to 5 so several operations can start at once
-            // without waiting for the pool to grow. The completion port minimum is passed back
-            // unchanged.
-            ThreadPool.SetMinThreads(5, CompletionPortThreads);
+            // Raises the minimum worker thread count to at least 5 so several operations can start
+            // at once without waiting for the pool to grow. The completion port minimum is passed
+            // back unchanged.
+            ThreadPool.SetMinThreads(Math.Max(5, WorkerThreads), CompletionPortThreads);
 
         }
 
@@ -455,8 +455,9 @@ namespace Cyrivik.APICore
         /// </summary>
         public int OverwriteFile(String cSpace, int cShareID, int cDocumentID, int cFolderID, FileInfo LocalFileAndPath, OperationProgressReportEventHandler onOperationProgressReport, FileSystemObjectOverwriteCompletedEventHandler onOperationCompleted)
         {
-            // The operation gets cFolderID, while the error text records cDocumentID.
-            var TheOperation = new OverwriteFileObjectOperation(cSpace, cShareID, cFolderID, LocalFileAndPath, _User.APIKey, _User.Bucket, _User.AWSAccessKey, _User.AWSSecretKey)
+            // The operation gets cDocumentID, the document that the upload becomes the next
+            // version of, as the other overload does.
+            var TheOperation = new OverwriteFileObjectOperation(cSpace, cShareID, cDocumentID, LocalFileAndPath, _User.APIKey, _User.Bucket, _User.AWSAccessKey, _User.AWSSecretKey)
             {
                 onProgressReport = onOperationProgressReport,
                 onOverwriteCompleted = onOperationCompleted
@@ -490,8 +491,8 @@ namespace Cyrivik.APICore
         /// </summary>
         public int OverwriteFile(String cSpace, int cShareID, int cDocumentID, FileInfo LocalFileAndPath, OperationProgressReportEventHandler onOperationProgressReport, FileSystemObjectOverwriteCompletedEventHandler onOperationCompleted)
         {
-            // This overload hands cDocumentID to the operation in the same argument place where
-            // the other overload passes cFolderID.
+            // This overload hands cDocumentID to the operation in the same argument place as the
+            // other overload.
             var TheOperation = new OverwriteFileObjectOperation(cSpace, cShareID, cDocumentID, LocalFileAndPath, _User.APIKey, _User.Bucket, _User.AWSAccessKey, _User.AWSSecretKey)
             {
                 onProgressReport = onOperationProgressReport,

@@ -54,6 +54,9 @@ namespace Cyrivik.Tests
             SignIn("gus", "Guest#2026", out User, out Result);
             Assert.Equal(OperationExitStatus.Error, Result.Status);
             Assert.Equal("Application is not available for guests.", Result.Error.Message);
+            Assert.False(User.IsAuthenticated);
+            Assert.Null(User.APIKey);
+            Assert.Null(User.AWSSecretKey);
         }
 
         [Fact]
@@ -158,9 +161,11 @@ namespace Cyrivik.Tests
             var Forecast = List(Api, "Company", 0, 14).Single(o => o.ObjectTitle == "Forecast");
             Assert.Equal(1, Forecast.ObjectVersion);
 
-            File.WriteAllText(Local, "year,sales\n2027,2\n");
-            var IntoFolder = Await<UploadFileObjectOperationEventArg>(Done => Api.OverwriteFile("Company", 0, Forecast.Id, 14, new FileInfo(Local), null, r => Done(r)));
-            Assert.Equal(OperationExitStatus.Success, IntoFolder.Status);
+            // The overload with the folder id still overwrites the document, whatever the local name.
+            string Edited = Path.Combine(Path.GetDirectoryName(Local), "Forecast edited.csv");
+            File.WriteAllText(Edited, "year,sales\n2027,2\n");
+            var WithFolder = Await<UploadFileObjectOperationEventArg>(Done => Api.OverwriteFile("Company", 0, Forecast.Id, 14, new FileInfo(Edited), null, r => Done(r)));
+            Assert.Equal(OperationExitStatus.Success, WithFolder.Status);
             Assert.Equal(2, List(Api, "Company", 0, 14).Single(o => o.ObjectTitle == "Forecast").ObjectVersion);
 
             File.WriteAllText(Local, "year,sales\n2027,3\n");
@@ -172,6 +177,14 @@ namespace Cyrivik.Tests
             string Folder = TempFolder();
             Await<DownloadObjectOperationEventArg>(Done => Api.DownloadFileSystemObject(Forecast, Folder, true, null, (r, f, n) => Done(r)));
             Assert.Equal("year,sales\n2027,3\n", File.ReadAllText(Path.Combine(Folder, "Forecast.csv")));
+
+            // A name with characters that a query string reserves goes up and comes down whole.
+            string Plan = Path.Combine(TempFolder(), "Sales & Marketing #2.csv");
+            File.WriteAllText(Plan, "quarter,plan\n");
+            Assert.Equal(OperationExitStatus.Success, Await<UploadFileObjectOperationEventArg>(Done => Api.UploadFile("Company", 0, 14, new FileInfo(Plan), null, r => Done(r))).Status);
+            var Listed = List(Api, "Company", 0, 14).Single(o => o.DocumentFullname == "Sales & Marketing #2.csv");
+            Assert.Equal(OperationExitStatus.Success, Await<DownloadObjectOperationEventArg>(Done => Api.DownloadFileSystemObject(Listed, Folder, true, null, (r, f, n) => Done(r))).Status);
+            Assert.Equal("quarter,plan\n", File.ReadAllText(Path.Combine(Folder, "Sales & Marketing #2.csv")));
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Cyrivik.Tests
             byte[] Encrypted = "Cloud#2026".Encrypt();
             Assert.NotEqual(System.Text.Encoding.ASCII.GetBytes("Cloud#2026"), Encrypted);
             Assert.Equal("Cloud#2026", Encrypted.Decrypt());
+            Assert.Equal("Pässwort#1", "Pässwort#1".Encrypt().Decrypt());
         }
 
         [Fact]
@@ -56,6 +57,10 @@ namespace Cyrivik.Tests
             Cipher = "Board minutes".EncryptStringUsingXMLFile(PublicKey);
             Assert.Equal("Board minutes", Cipher.DecryptStringUsingXMLFile(PrivateKey));
             Assert.Equal("", Cipher.DecryptStringUsingXMLFile(PublicKey));
+
+            // Text past the key's limit is refused, not turned into an empty cipher text.
+            Assert.Throws<CryptographicException>(() => new string('x', 200).EncryptStringUsingXMLFile(PublicKey));
+            Assert.Throws<CryptographicException>(() => new string('x', 200).EncryptStringUsingRegistryKey("cyrivik-tests-container"));
         }
     }
 }

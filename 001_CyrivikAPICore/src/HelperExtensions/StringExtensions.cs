@@ -178,10 +178,8 @@ namespace Cyrivik.APICore.HelperExtensions
         {
             try
             {
-                // ASCII maps each non-ASCII character to '?', so such characters cannot round-trip
-                // through Decrypt.
-                ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                var pass = asciiEncoding.GetBytes(password);
+                // UTF-8 keeps every character, and Decrypt reads the bytes back as UTF-8.
+                var pass = Encoding.UTF8.GetBytes(password);
                 // The native call overwrites the bytes in place, and that same array is the
                 // result.
                 Encrypt(pass.Length, pass);
@@ -200,8 +198,8 @@ namespace Cyrivik.APICore.HelperExtensions
             {
                 // Decrypts in place, so the caller's array is altered.
                 Decrypt(encryptedPwd.Length, encryptedPwd);
-                // Encoding.Default is the system ANSI code page, not the ASCII used by Encrypt.
-                value = Encoding.Default.GetString(encryptedPwd);
+                // UTF-8, the encoding that Encrypt writes.
+                value = Encoding.UTF8.GetString(encryptedPwd);
                 // Removes every NUL, not only trailing padding.
                 value = value.Replace("\0", string.Empty);
             }
@@ -236,13 +234,15 @@ namespace Cyrivik.APICore.HelperExtensions
             }
             catch (CryptographicException e)
             {
-                // Failures are written to the console and an empty string is returned, so callers
-                // cannot tell a failure from empty input.
+                // Failures are written to the console and passed on, so no caller stores an empty
+                // cipher text in place of the value.
                 Console.WriteLine(e.Message);
+                throw;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
 
             return cipherText;
@@ -277,10 +277,12 @@ namespace Cyrivik.APICore.HelperExtensions
             catch (CryptographicException e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
 
             return cipherText;

@@ -106,6 +106,10 @@ namespace Cyrivik.APICore.Operations
 				_User.IsGuest = string.Compare(joFetchedUser["is_guest"].ToString(), "0", false) != 0;
 				if (_User.IsGuest)
 				{
+					// A guest is refused, so the shared user record keeps no keys and is not
+					// authenticated.
+					_User.IsAuthenticated = false;
+					_User.APIKey = _User.Bucket = _User.AWSAccessKey = _User.AWSSecretKey = null;
 					throw new ApplicationException("Application is not available for guests.");
 				}
 

@@ -93,7 +93,7 @@ namespace Cyrivik.APICore.Operations
                 Properties.Settings.Default.ServiceBaseURL,
                 Properties.Settings.Default.Interface_FileDownload,
                 Properties.Settings.Default.ServiceCommonParams.FormatInvariant(APIKey, _DownloadObjectDefination.FileSystemType.ToLowerString()),
-                _DownloadObjectDefination.ShareId, _DownloadObjectDefination.FolderId, _DownloadObjectDefination.DocumentFullname);
+                _DownloadObjectDefination.ShareId, _DownloadObjectDefination.FolderId, Uri.EscapeDataString(_DownloadObjectDefination.DocumentFullname));
                 Support.PostSubmitter Submitter = new Support.PostSubmitter();
                 Submitter.Url = PostData;
                 Submitter.Type = PostTypeEnum.Post;

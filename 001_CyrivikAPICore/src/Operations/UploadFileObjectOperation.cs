@@ -165,7 +165,7 @@ namespace Cyrivik.APICore.Operations
                         Settings.Default.ServiceCommonParams.FormatInvariant(this.APIKey, Space.ToLower()),
                         this.ShareID,
                         this.ParentID,
-                        _FileToUpload.Name,
+                        Uri.EscapeDataString(_FileToUpload.Name),
                         _FileToUpload.Length.ToString());
 
                     // First call: it asks the service for the S3 upload parameters, sending the
@@ -259,7 +259,7 @@ namespace Cyrivik.APICore.Operations
                                     Settings.Default.Interface_FileStatusUpdate,
                                     Settings.Default.ServiceCommonParams.FormatInvariant(this.APIKey, Space.ToLower()),
                                     this.ParentID,
-                                    _FileToUpload.Name);
+                                    Uri.EscapeDataString(_FileToUpload.Name));
 
                                 PostSubmitter finalApiPoster = new PostSubmitter()
                                 {
