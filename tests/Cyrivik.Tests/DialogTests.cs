@@ -162,6 +162,9 @@ namespace Cyrivik.Tests
             var Tree = Find<TreeView>(Browser, "tvFolders");
             Assert.Equal(new[] { "Company Space", "My Space", "Shared Space" }, Run(() => Tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
+            // A space that is listed already can be opened again and again.
+            OpenNode(Browser, "Company Space");
+            OpenNode(Browser, "Company Space");
             OpenNode(Browser, "Shared Space", "Project Apollo");
             OpenNode(Browser, "Shared Space", "Project Apollo", "Specs");
             Assert.Equal(new[] { "Requirements.docx" }, Run(() => GridFiles(Browser)));

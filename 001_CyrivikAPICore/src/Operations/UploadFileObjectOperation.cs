@@ -247,6 +247,9 @@ namespace Cyrivik.APICore.Operations
                     // If AWS S3 upload succeeds
                     if (IsSuccessful)
                     {
+                        // A cancel during the transfer stops here, before the service takes the
+                        // upload in.
+                        InnerCancelToken.ThrowIfCancellationRequested();
                         // Notify the service that the file upload has completed
                         if (IsSuccessful)
                         {

@@ -876,10 +876,14 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                 // A space root yields ids 0, so the upload goes to the top level of that space.
                 FileSystemObject fsotarg= this.ExtractFSO(this.tvFolders.SelectedNode);
 
-                UploadFile(fsotarg.FileSystemType.ToString(),
-                    fsotarg.ShareId,
-                    fsotarg.Id,
-                    new FileInfo(outputFile));
+                // A confirmed overwrite becomes the next version of the selected document.
+                if (existingObjectOverwrite != null)
+                    OverwriteFile(fsotarg.FileSystemType.ToString(), existingObjectOverwrite.ShareId, existingObjectOverwrite.Id, new FileInfo(outputFile));
+                else
+                    UploadFile(fsotarg.FileSystemType.ToString(),
+                        fsotarg.ShareId,
+                        fsotarg.Id,
+                        new FileInfo(outputFile));
             }
         }
 
@@ -912,6 +916,10 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                                                                                 // together with the name reported by the server. The
                                                                                 // event is raised before Close.
                                                                                 if (onFileSystemObjectDownloadCompleted != null) onFileSystemObjectDownloadCompleted(result, localDownloadFolder, result.ObtainedFileSystemObject.DocumentFullname, chkAssociate.Checked);
+                                                                                // As after a save, the checkbox state becomes the
+                                                                                // default for the next dialog.
+                                                                                Settings.Default.AttachCyrivikMetaData = this.chkAssociate.Checked;
+                                                                                Settings.Default.Save();
 
                                                                                 this.Close();
                                                                             }
@@ -1034,10 +1042,11 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
            
                 // If the cache already holds this space's root listing, the tree is left as it is
-                // and only the grid is redrawn. With cache set to false, the child nodes are
-                // cleared and fetched again.
+                // and only the grid is redrawn; the root is released at once, as no listing will.
+                // With cache set to false, the child nodes are cleared and fetched again.
                 if (fsc.IHas(cParentID, FileSystemType.GetFileSystemType(cSpace)) && cache)
                 {
+                    FolderRefreshMonitor.Remove(new FolderMutexPairThingy(FileSystemType.GetFileSystemType(cSpace), 0));
                     VirtualNodeClicker();
                     return;
                 }
@@ -1107,6 +1116,8 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
             {
                 if (fsc.IHas(cParentID, FileSystemType.GetFileSystemType(cSpace)) && cache)
                 {
+                    // A cached folder starts no listing, so it is released here.
+                    FolderRefreshMonitor.Remove(new FolderMutexPairThingy(FileSystemType.GetFileSystemType(cSpace), cParentID));
                     VirtualNodeClicker();
                     return;
                 }
@@ -1163,9 +1174,10 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
 
         /// <summary>
         /// Only one listing runs at a time for each (space, folder) pair. A second click while a
-        /// listing is pending returns at once. The pair is removed in the listing callback, and
-        /// only after that can the same folder be listed again. The grid is disabled here and comes
-        /// back on only when RefreshGridSourceWithNode runs.
+        /// listing is pending returns at once. The pair is removed in the listing callback, or at
+        /// once when the cache serves the folder, and only after that can the same folder be
+        /// listed again. The grid is disabled here and comes back on only when
+        /// RefreshGridSourceWithNode runs.
         /// </summary>
         private void RetrieveFolderMutexCheck(FileSystemType SpaceType, int FolderID, int ShareID, TreeNode AttachNode, bool cache = true)
         {

@@ -37,6 +37,10 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         int ShareId;
         int FolderId;
         int DocumentId;
+        /// <summary>
+        /// The overwrite's task id, which Cancel cancels.
+        /// </summary>
+        int TaskId;
         private string Space = null;
         private string LocalFilePath = null;
         
@@ -81,7 +85,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
             // Both callbacks may come from a worker thread, so each marshals to the UI thread
             // through InvokeEx before touching controls.
-            SessionLifetimeStuff.APICore.OverwriteFile(cSpace, cShareID, cDocumentID, cFolderId,DraggedFileInfo,
+            TaskId = SessionLifetimeStuff.APICore.OverwriteFile(cSpace, cShareID, cDocumentID, cFolderId,DraggedFileInfo,
                 new OperationProgressReportEventHandler(delegate(Cyrivik.APICore.EventArguments.OperationProgressEventArg PercentageCompleted)
                 {
                     this.InvokeEx(delegate(CyrivikSaveDialog f)
@@ -192,6 +196,8 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         //Private function
         private void button1_Click(object sender, EventArgs e)
         {
+            // Cancel stops an overwrite that is still running, so it never replaces the document.
+            SessionLifetimeStuff.APICore.CancelTask(TaskId);
             Close();
         }
         #endregion
