@@ -304,6 +304,23 @@ namespace Cyrivik.Tests
                 if (Progress.Progress == 0) Api.CancelAllTasks();
             }, r => Done(r)));
             Assert.Equal(OperationExitStatus.Canceled, All.Status);
+
+            // An overwrite cancelled once its transfer is done ends before the document gets a new version.
+            string Local = Path.Combine(TempFolder(), "CV.docx");
+            File.WriteAllText(Local, "A CV that is not sent.");
+            Returned.Reset();
+            var Stopped = Await<UploadFileObjectOperationEventArg>(Done =>
+            {
+                TaskId = Api.OverwriteFile("Personal", 0, 23, new FileInfo(Local), Progress =>
+                {
+                    if (Progress.Progress != 100) return;
+                    Returned.Wait(TimeSpan.FromSeconds(10));
+                    Api.CancelTask(TaskId);
+                }, r => Done(r));
+                Returned.Set();
+            });
+            Assert.Equal(OperationExitStatus.Canceled, Stopped.Status);
+            Assert.Equal(1, List(Api, "Personal", 0, 0).Single(o => o.Id == 23).ObjectVersion);
         }
 
         [Fact]
