@@ -43,7 +43,9 @@ namespace TorraTro
                 string savePath = WordApp.ActiveDocument.FullName;
                 SaveToCyrivik(savePath, saveAs);
             }
-            catch (Exception){}
+            // SaveCurrentDocument reports the failure, or ends quietly when the first save was
+            // cancelled.
+            catch (Exception) { throw; }
         }
 
         private void SavePowerPoint(bool saveAs)
@@ -92,11 +94,15 @@ namespace TorraTro
             }
             catch (System.Runtime.InteropServices.COMException ex)
             {
-                // A COMException with this message ends quietly, and so does every other
-                // exception. Nothing is reported to the user from a failed save.
+                // A COMException with this message is the host's save being cancelled, and ends
+                // quietly. Any other failure is shown to the user.
                 if (ex.Message.CompareTo("Command failed") == 0) return;
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                System.Windows.Forms.MessageBox.Show(ex.Message);
+            }
         }
 
         private void adxRibbonButton1_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
@@ -245,9 +251,9 @@ namespace TorraTro
 
 
             // GetDocumentPropValue returns null both for a missing property and for the overload
-            // with a null collection. An existing property whose value is empty also goes through
-            // the Add branch.
-            if (string.IsNullOrEmpty(GetDocumentPropValue(key, customProps as DocumentProperties)))
+            // with a null collection. An existing property, even one whose value is empty, is
+            // updated in place.
+            if (GetDocumentPropValue(key, customProps as DocumentProperties) == null)
             {
                 try
                 {
