@@ -673,6 +673,11 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         #endregion
 
         FileSystemObject selectedFileSystemObject = null;
+
+        /// <summary>
+        /// The task id of the last download or upload, which Cancel cancels.
+        /// </summary>
+        int TransferTaskId;
        
         /// <summary>
         /// Every call creates a fresh GUID-named folder under "%TEMP%\cyrivik\". Downloads and
@@ -891,7 +896,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
             TaskQueue theTask = CreateTask(OperationType.DownloadFile,
                 string.Format("<html>Downloading file <b>{0}</b>", selectedFso.DocumentFullname), false);
-            theTask.TaskID = SessionLifetimeStuff.APICore.DownloadFileSystemObject(selectedFso,
+            TransferTaskId = theTask.TaskID = SessionLifetimeStuff.APICore.DownloadFileSystemObject(selectedFso,
                                                                     localDownloadFolder,
                                                                     true,
                                                                     delegate(OperationProgressEventArg percentageCompleted)
@@ -952,7 +957,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
 
             TaskQueue theTask = CreateTask(OperationType.UploadFile,
                 string.Format("<html>Uploading file <b>{0}</b>", DraggedFileInfo.Name), false);
-            theTask.TaskID = SessionLifetimeStuff.APICore.UploadFile(cSpace, cShareID, cParentID, DraggedFileInfo,
+            TransferTaskId = theTask.TaskID = SessionLifetimeStuff.APICore.UploadFile(cSpace, cShareID, cParentID, DraggedFileInfo,
                         delegate(OperationProgressEventArg PercentageCompleted)
                         {
                             InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
@@ -997,7 +1002,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         private void OverwriteFile(string cSpace, int cShareID, int cDocumentID, FileInfo DraggedFileInfo)
         {
             
-            SessionLifetimeStuff.APICore.OverwriteFile(cSpace, cShareID, cDocumentID, DraggedFileInfo,
+            TransferTaskId = SessionLifetimeStuff.APICore.OverwriteFile(cSpace, cShareID, cDocumentID, DraggedFileInfo,
                         delegate(OperationProgressEventArg PercentageCompleted)
                         {
                             InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
@@ -1381,6 +1386,9 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
+            // Cancel also stops a download or upload that is still running. With no sign-in there
+            // is no API core and nothing to stop.
+            if (SessionLifetimeStuff.APICore != null) SessionLifetimeStuff.APICore.CancelTask(TransferTaskId);
             this.Close();
         }
 

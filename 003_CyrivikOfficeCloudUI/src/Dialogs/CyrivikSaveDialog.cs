@@ -197,7 +197,8 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         private void button1_Click(object sender, EventArgs e)
         {
             // Cancel stops an overwrite that is still running, so it never replaces the document.
-            SessionLifetimeStuff.APICore.CancelTask(TaskId);
+            // With no sign-in there is no API core and nothing to stop.
+            if (SessionLifetimeStuff.APICore != null) SessionLifetimeStuff.APICore.CancelTask(TaskId);
             Close();
         }
         #endregion
