@@ -13,7 +13,7 @@ using static Cyrivik.Tests.Ui;
 namespace Cyrivik.Tests
 {
     /// <summary>
-    /// The add-in's jobs (J4, J5, J7) as the stand-in host joins the add-in and its application.
+    /// The add-in as the stand-in host joins the add-in and its application.
     /// </summary>
     public class AddinTests
     {
@@ -44,7 +44,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J4_OpenFromCloudMakesTheDownloadedFileTheActiveDocument()
+        public void OpenFromCloudMakesTheDownloadedFileTheActiveDocument()
         {
             var Host = ShowHost("word", null);
             var Word = (Microsoft.Office.Interop.Word.Application)Host.HostApplication;
@@ -61,7 +61,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J5_SaveAsInWordUploadsTheDocumentUnderTheTypedName()
+        public void SaveAsInWordUploadsTheDocumentUnderTheTypedName()
         {
             string Local = Path.Combine(TestService.TempFolder(), "Agenda.docx");
             File.WriteAllText(Local, "Agenda for Monday: budget, hiring.");
@@ -85,7 +85,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J7_AnUnsavedWorkbookGoesThroughTheHostsSaveAsFirst()
+        public void AnUnsavedWorkbookGoesThroughTheHostsSaveAsFirst()
         {
             var Host = ShowHost("excel", null);
             var Excel = (Microsoft.Office.Interop.Excel.Application)Host.HostApplication;

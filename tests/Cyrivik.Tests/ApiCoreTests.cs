@@ -14,7 +14,7 @@ using static Cyrivik.Tests.TestService;
 namespace Cyrivik.Tests
 {
     /// <summary>
-    /// The API core's jobs (J8 to J19 and password sign-in), each through the Cyrivik class
+    /// The API core, each operation through the Cyrivik class
     /// against the stand-in service.
     /// </summary>
     public class ApiCoreTests
@@ -60,7 +60,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J8_SignInWithAnApiKey()
+        public void SignInWithAnApiKey()
         {
             var Outcome = Await<Tuple<RemoteOperationEventArg, AuthenticatedUser>>(Done => new APICore.Cyrivik("ak-robot-9d21f0e6", (r, u) => Done(Tuple.Create(r, u)), null));
             Assert.Equal(OperationExitStatus.Success, Outcome.Item1.Status);
@@ -72,7 +72,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J9_GetListingAndLoadFileSystemListAFolder()
+        public void GetListingAndLoadFileSystemListAFolder()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -133,7 +133,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J10_DownloadFileSystemObjectWritesTheFile()
+        public void DownloadFileSystemObjectWritesTheFile()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -148,7 +148,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J11_UploadFileThenOverwriteItThroughBothOverloads()
+        public void UploadFileThenOverwriteItThroughBothOverloads()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -188,7 +188,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J12_CreateFolderAddsItUnderTheParent()
+        public void CreateFolderAddsItUnderTheParent()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -203,7 +203,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J13_RenameObjectGivesANewTitle()
+        public void RenameObjectGivesANewTitle()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -214,7 +214,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J14_DeleteObjectRemovesIt()
+        public void DeleteObjectRemovesIt()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -225,7 +225,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J15_MoveObjectPutsObjectsIntoTheHolderFolder()
+        public void MoveObjectPutsObjectsIntoTheHolderFolder()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -238,7 +238,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J16_PostCommentOnAnObjectTheUserSees()
+        public void PostCommentOnAnObjectTheUserSees()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -253,7 +253,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J17_GetAllowedExtensions()
+        public void GetAllowedExtensions()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -265,7 +265,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J18_CheckClientVersionTellsWhetherANewerOneExists()
+        public void CheckClientVersionTellsWhetherANewerOneExists()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);
@@ -280,7 +280,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J19_CancelTaskAndCancelAllTasksEndARunningOperationAsCanceled()
+        public void CancelTaskAndCancelAllTasksEndARunningOperationAsCanceled()
         {
             AuthenticatedUser User;
             var Api = Anna(out User);

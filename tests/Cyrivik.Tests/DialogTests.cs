@@ -14,7 +14,7 @@ using static Cyrivik.Tests.Ui;
 namespace Cyrivik.Tests
 {
     /// <summary>
-    /// The dialogs' jobs (J1 to J6 at the dialog level), driving the real forms against the
+    /// The dialogs, driving the real forms against the
     /// stand-in service.
     /// </summary>
     public class DialogTests
@@ -105,7 +105,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J1_LoginDialogSignsInAndRefusesEmptyWrongAndGuestInput()
+        public void LoginDialogSignsInAndRefusesEmptyWrongAndGuestInput()
         {
             TestService.Ensure();
             AuthenticatedUser User = null;
@@ -142,7 +142,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J2_NewVersionShownAfterAnInteractiveSignIn()
+        public void NewVersionShownAfterAnInteractiveSignIn()
         {
             TestService.Ensure();
             var Browser = ShowBrowser(() => new CyrivikBrowserDialog(WordTypes()));
@@ -155,7 +155,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J3_BrowserListsTheSpacesFoldersAndTheFilteredFilesOfASharedSubfolder()
+        public void BrowserListsTheSpacesFoldersAndTheFilteredFilesOfASharedSubfolder()
         {
             var User = SignedInUser();
             var Browser = ShowBrowser(() => new CyrivikBrowserDialog(WordTypes(), User));
@@ -208,7 +208,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J4_OpenDownloadsThePickedFileAndRaisesTheDownloadEvent()
+        public void OpenDownloadsThePickedFileAndRaisesTheDownloadEvent()
         {
             var User = SignedInUser();
             string Folder = null, Name = null;
@@ -231,7 +231,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J5_SaveUploadsUnderTheTypedNameAndChecksNameFolderAndOverwrite()
+        public void SaveUploadsUnderTheTypedNameAndChecksNameFolderAndOverwrite()
         {
             var User = SignedInUser();
             string Local = Path.Combine(TestService.TempFolder(), "Minutes.docx");
@@ -282,7 +282,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J6_SaveDialogOverwritesTheRecordedFileAsItsNextVersion()
+        public void SaveDialogOverwritesTheRecordedFileAsItsNextVersion()
         {
             var User = SignedInUser();
             string Local = Path.Combine(TestService.TempFolder(), "Letter.docx");

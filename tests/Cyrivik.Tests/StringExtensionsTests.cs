@@ -7,12 +7,12 @@ using Xunit;
 namespace Cyrivik.Tests
 {
     /// <summary>
-    /// StringExtensions' jobs (J20 to J23).
+    /// StringExtensions: the text helpers, the password rules and the encryption helpers.
     /// </summary>
     public class StringExtensionsTests
     {
         [Fact]
-        public void J20_J21_TextHelpersAndPasswordRules()
+        public void TextHelpersAndPasswordRules()
         {
             Assert.Equal("GetListing(Company, 0, 1.5)", "GetListing({0}, {1}, {2})".FormatInvariant("Company", 0, 1.5));
             Assert.Equal("1,5", "{0}".Format(new CultureInfo("de-DE"), 1.5));
@@ -32,7 +32,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J22_EncryptThenDecryptThroughTheNativeLibrary()
+        public void EncryptThenDecryptThroughTheNativeLibrary()
         {
             byte[] Encrypted = "Cloud#2026".Encrypt();
             Assert.NotEqual(System.Text.Encoding.ASCII.GetBytes("Cloud#2026"), Encrypted);
@@ -41,7 +41,7 @@ namespace Cyrivik.Tests
         }
 
         [Fact]
-        public void J23_RsaWithAKeyContainerAndWithXmlKeyFiles()
+        public void RsaWithAKeyContainerAndWithXmlKeyFiles()
         {
             string Cipher = "Quarterly report".EncryptStringUsingRegistryKey("cyrivik-tests-container");
             Assert.NotEqual("", Cipher);
