@@ -99,7 +99,7 @@ namespace TorraTro
                 else return ExcelApp.ActiveWorkbook;
             }
         }
-        private ADXRibbonButton adxRibbonButton1;
+        private ADXRibbonButton btnSaveAs;
         private System.Windows.Forms.ImageList imageList1;
 
         #region Component Designer generated code
@@ -117,7 +117,7 @@ namespace TorraTro
             this.btnOpen = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this.btnSave = new AddinExpress.MSO.ADXRibbonButton(this.components);
-            this.adxRibbonButton1 = new AddinExpress.MSO.ADXRibbonButton(this.components);
+            this.btnSaveAs = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.btnDocumentInformation = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.adxRibbonGroup2 = new AddinExpress.MSO.ADXRibbonGroup(this.components);
             this.btnAbout = new AddinExpress.MSO.ADXRibbonButton(this.components);
@@ -138,7 +138,7 @@ namespace TorraTro
             this.adxRibbonGroup1.Caption = "Office Cloud";
             this.adxRibbonGroup1.Controls.Add(this.btnOpen);
             this.adxRibbonGroup1.Controls.Add(this.btnSave);
-            this.adxRibbonGroup1.Controls.Add(this.adxRibbonButton1);
+            this.adxRibbonGroup1.Controls.Add(this.btnSaveAs);
             this.adxRibbonGroup1.Controls.Add(this.btnDocumentInformation);
             this.adxRibbonGroup1.Id = "adxRibbonGroup_b00337302dc54809b72e31a6e9d27a8a";
             this.adxRibbonGroup1.ImageTransparentColor = System.Drawing.Color.Transparent;
@@ -177,17 +177,17 @@ namespace TorraTro
             this.btnSave.SuperTip = "Save current document in Cyrivik.";
             this.btnSave.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnSave_OnClick);
             // 
-            // adxRibbonButton1
+            // btnSaveAs
             // 
-            this.adxRibbonButton1.Caption = "Save as";
-            this.adxRibbonButton1.Id = "btnSaveAs";
-            this.adxRibbonButton1.Image = 2;
-            this.adxRibbonButton1.ImageList = this.imageList1;
-            this.adxRibbonButton1.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this.adxRibbonButton1.Ribbons = AddinExpress.MSO.ADXRibbons.adxrbWord | AddinExpress.MSO.ADXRibbons.adxrbExcel | AddinExpress.MSO.ADXRibbons.adxrbPowerPoint;
-            this.adxRibbonButton1.Size = AddinExpress.MSO.ADXRibbonXControlSize.adxcsBig;
-            this.adxRibbonButton1.SuperTip = "Make a copy of this document and save in Cyrivik.";
-            this.adxRibbonButton1.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.adxRibbonButton1_OnClick);
+            this.btnSaveAs.Caption = "Save as";
+            this.btnSaveAs.Id = "btnSaveAs";
+            this.btnSaveAs.Image = 2;
+            this.btnSaveAs.ImageList = this.imageList1;
+            this.btnSaveAs.ImageTransparentColor = System.Drawing.Color.Transparent;
+            this.btnSaveAs.Ribbons = AddinExpress.MSO.ADXRibbons.adxrbWord | AddinExpress.MSO.ADXRibbons.adxrbExcel | AddinExpress.MSO.ADXRibbons.adxrbPowerPoint;
+            this.btnSaveAs.Size = AddinExpress.MSO.ADXRibbonXControlSize.adxcsBig;
+            this.btnSaveAs.SuperTip = "Make a copy of this document and save in Cyrivik.";
+            this.btnSaveAs.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.btnSaveAs_OnClick);
             // 
             // btnDocumentInformation
             // 

@@ -105,7 +105,7 @@ namespace TorraTro
             }
         }
 
-        private void adxRibbonButton1_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
+        private void btnSaveAs_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
         {
             SaveCurrentDocument(false);
         }
