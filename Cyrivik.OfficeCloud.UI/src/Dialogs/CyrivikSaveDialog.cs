@@ -102,7 +102,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                         string ExitMode = Result.Status.ToString();
 
                         // Reset first so every outcome leaves the bar empty.
-                        toolStripProgressBar1.Value = 0;
+                        progressBar1.Value = 0;
                         if (Result.Status == OperationExitStatus.Success)
                         {
                             
@@ -141,7 +141,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
             // The reported progress goes straight into Value, so it must lie within the bar's
             // 0..100 range or the setter throws.
-            toolStripProgressBar1.Value = ProgressValue;
+            progressBar1.Value = ProgressValue;
         }
         #endregion
 
@@ -194,7 +194,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         }
 
         //Private function
-        private void button1_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             // Cancel stops an overwrite that is still running, so it never replaces the document.
             // With no sign-in there is no API core and nothing to stop.
