@@ -29,7 +29,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         /// <summary>
         /// Temporary copy that is uploaded; removed only after a successful upload.
         /// </summary>
-        private string theEpicFile = null;
+        private string theUploadCopy = null;
 
         #region private members
         
@@ -112,7 +112,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                             // has already succeeded.
                             try
                             {
-                                System.IO.File.Delete(theEpicFile);
+                                System.IO.File.Delete(theUploadCopy);
                             }
                             catch (Exception)
                             { }
@@ -165,7 +165,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
             }
         }
 
-        void lgd_onAuthenticationCompleted(RemoteOperationEventArg Result, AuthenticatedUser CurrentAuthenticatedUser, bool rememebr)
+        void lgd_onAuthenticationCompleted(RemoteOperationEventArg Result, AuthenticatedUser CurrentAuthenticatedUser, bool remember)
         {
             theUser = CurrentAuthenticatedUser;
             LetsStart(Result);
@@ -179,12 +179,12 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
             if (onAuthenticationCompleted != null && Result != null)
                 onAuthenticationCompleted(Result , theUser);  
-            string theEpicFolder = LocalStoreFolder();
-            theEpicFile = theEpicFolder + "\\" + LocalFileInfo.Name;
+            string theUploadFolder = LocalStoreFolder();
+            theUploadCopy = theUploadFolder + "\\" + LocalFileInfo.Name;
             // Upload works on a copy, leaving the open file at LocalFilePath untouched during
             // transfer.
-            System.IO.File.Copy(LocalFilePath, theEpicFile);
-            OverwriteFile(Space, ShareId, DocumentId, FolderId, new FileInfo(theEpicFile));
+            System.IO.File.Copy(LocalFilePath, theUploadCopy);
+            OverwriteFile(Space, ShareId, DocumentId, FolderId, new FileInfo(theUploadCopy));
         }
 
         void lgd_onLoginCancelled()
