@@ -1239,7 +1239,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                 // The grid shows files only. Each must pass the extension filter, and it must be
                 // downloadable in Open mode or writable in Save mode. A folder that has not been
                 // cached yet leaves the grid empty.
-                if (fsoAll != null) dgFiles.DataSource = fsoAll.Where(x => x.ObjectType == APICore.Enums.FileSystemObjectType.File && litmustFext(x.FileType)&&(( this.dType == CyrivikBrowserDialogType.Open && x.CanDownload)|| this.dType==CyrivikBrowserDialogType.Save && x.CanWrite)).ToList();
+                if (fsoAll != null) dgFiles.DataSource = fsoAll.Where(x => x.ObjectType == APICore.Enums.FileSystemObjectType.File && ExtensionPassesFilter(x.FileType)&&(( this.dType == CyrivikBrowserDialogType.Open && x.CanDownload)|| this.dType==CyrivikBrowserDialogType.Save && x.CanWrite)).ToList();
                 // Resetting DataSource selects the first row by default. Clearing the selection
                 // here means no file counts as chosen until the user picks one.
                 dgFiles.ClearSelection();
@@ -1309,7 +1309,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
         {
             SetupDialog(dType);
             // The items must expose Description and Ext properties. Ext becomes SelectedValue,
-            // which litmustFext and the save name read.
+            // which ExtensionPassesFilter and the save name read.
             cboExt.DisplayMember = "Description";
             cboExt.ValueMember = "Ext";
             cboExt.DataSource = extensions;
@@ -1448,7 +1448,7 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
             if (tvFolders.SelectedNode != null) TreeNodeClickMain(this.tvFolders.SelectedNode, false);
         }
 
-        private bool litmustFext(string ext)
+        private bool ExtensionPassesFilter(string ext)
         {
             // In Save mode only files with the same extension as the document being saved are
             // listed, compared without case. For example, "DOCX" matches a FileToLoad ending in
