@@ -765,7 +765,6 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                     {
                         InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
                         {
-                            string whr = Result.Status.ToString();
                             // Only a successful check that reports an upgrade shows anything. A
                             // cancelled check and an error are both ignored silently.
                             if (Result.Status == OperationExitStatus.Success)
@@ -910,7 +909,6 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                                                                     {
                                                                         InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
                                                                         {
-                                                                            string whr = result.Status.ToString();
                                                                             // The progress bar is reset before the status is
                                                                             // examined, so it is cleared whatever the outcome.
                                                                             this.toolStripProgressBar1.Value = 0;
@@ -969,7 +967,6 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                          {
                              InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
                                                                      {
-                                                                         string whr = Result.Status.ToString();
                                                                          this.toolStripProgressBar1.Value = 0;
                                                                          if (Result.Status == OperationExitStatus.Success)
                                                                          {
@@ -1014,7 +1011,6 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                          {
                              InvokeExtensions.InvokeEx<CyrivikBrowserDialog>(this, f =>
                                                                      {
-                                                                         string whr = Result.Status.ToString();
                                                                          this.toolStripProgressBar1.Value = 0;
                                                                          if (Result.Status == OperationExitStatus.Success)
                                                                          {

@@ -97,10 +97,6 @@ namespace Cyrivik.OfficeCloud.UI.Dialogs
                 {
                     this.InvokeEx(delegate(CyrivikSaveDialog f)
                     {
-
-                        // Unused string form of the status.
-                        string ExitMode = Result.Status.ToString();
-
                         // Reset first so every outcome leaves the bar empty.
                         progressBar1.Value = 0;
                         if (Result.Status == OperationExitStatus.Success)
