@@ -38,7 +38,7 @@ namespace Cyrivik.APICore.Operations
         /// Accepts either a bare object or a property whose value is an object; any other token
         /// type aborts the whole listing as an error.
         /// </summary>
-        private void ListORama(JToken CurrentNode)
+        private void AddListedObject(JToken CurrentNode)
         {
             Support.FSOIntermSharedRoot fsoNode = null;
             if (CurrentNode.Type == JTokenType.Object)
@@ -119,7 +119,7 @@ namespace Cyrivik.APICore.Operations
                 // Error.
                 foreach (JToken cf in JSONNode["result"]["folders"])
                 {
-                    ListORama(cf);
+                    AddListedObject(cf);
                 }
                 ReportProgress(100);
                 HintEvent(null, OperationResultSource.Fresh, OperationExitStatus.Success);
