@@ -51,7 +51,7 @@ namespace Cyrivik.APICore.Operations
             FileSystemObject ListedFSO = new FileSystemObject()
             {
                 Id = fsoNode.ObjectId,
-                ObjectType = fsoNode.ObjectTypeId == 1 ? FileSystemObjectType.Folder : FileSystemObjectType.File,
+                ObjectType = fsoNode.ObjectTypeId == (int)FileSystemObjectType.Folder ? FileSystemObjectType.Folder : FileSystemObjectType.File,
                 ObjectTitle = fsoNode.ObjectTitle,
                 FileType = fsoNode.FileType,
                 FileSystemType = _ParentFolderDefination.FileSystemType,

@@ -182,7 +182,7 @@ namespace Cyrivik.APICore.Operations
 
                     // Any status containing "FAIL" throws. The outer catch turns that into an
                     // Error completion.
-                    if (serviceAPIResultJsonObj["status"].ToString().Contains("FAIL"))
+                    if (serviceAPIResultJsonObj["status"].ToString().Contains(Constants._CONST_RESTRESPONSE_STATUS_VALUE_FAIL))
                     {
                         throw new ApplicationException("Upload failed.");
                     }
