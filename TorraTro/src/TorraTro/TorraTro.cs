@@ -6,6 +6,7 @@ using Cyrivik.OfficeCloud.UI.Dialogs;
 using Cyrivik.APICore.Events;
 using Cyrivik.APICore.EventArguments;
 using Cyrivik.OfficeCloud.UI.Enums;
+using Cyrivik.OfficeCloud.UI.Constants;
 using AddinExpress.MSO;
 using Microsoft.Office.Core;
 using System.IO;
@@ -117,7 +118,7 @@ namespace TorraTro
             // other case, including Save as, the user picks a target in the browser dialog.
             if (saveAs && IsMySetComplete(TheDocumentObject))
             {
-                string tag = GetDocumentPropValue("Cyrivik Tag", TheDocumentObject);
+                string tag = GetDocumentPropValue(DocumentAttributes.CYRIVIK_TAG, TheDocumentObject);
 
                 if (!string.IsNullOrEmpty(tag))
                 {
@@ -171,15 +172,15 @@ namespace TorraTro
                 // layout that SaveToCyrivik splits on ':' and expects to have exactly four parts.
                 // For example, folder 12, file 345, share 0 and a Personal share give
                 // "12:345:0:Personal".
-                SetDocumentProp("Cyrivik Tag", fso.FolderId+":"+fso.Id+":"+fso.ShareId+":"+fso.FileSystemType.ToString(), TheDocumentObject);
-                SetDocumentProp("Cyrivik File Name", fso.DocumentFullname, TheDocumentObject);
-                SetDocumentProp("Cyrivik Created By", fso.CreatedBy, TheDocumentObject);
-                SetDocumentProp("Cyrivik Creation Date", fso.CreatedOn.ToString(), TheDocumentObject);
-                SetDocumentProp("Cyrivik Last Modified By", fso.LastModifiedBy, TheDocumentObject);
-                SetDocumentProp("Cyrivik Last Modified Date", fso.LastModified.ToString(), TheDocumentObject);
-                SetDocumentProp("Cyrivik Downlaod Date", DateTime.Now.ToString(), TheDocumentObject);
-                SetDocumentProp("Cyrivik Document Version", fso.ObjectVersion.ToString(), TheDocumentObject);
-                SetDocumentProp("Cyrivik Document Signature", fso.FileHash, TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_TAG, fso.FolderId+":"+fso.Id+":"+fso.ShareId+":"+fso.FileSystemType.ToString(), TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_FILE_NAME, fso.DocumentFullname, TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_CREATED_BY, fso.CreatedBy, TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_CREATION_DATE, fso.CreatedOn.ToString(), TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_LAST_MOD_BY, fso.LastModifiedBy, TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_LAST_MOD_DATE, fso.LastModified.ToString(), TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_DOWNLOAD_DATE, DateTime.Now.ToString(), TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_DOC_VERSION, fso.ObjectVersion.ToString(), TheDocumentObject);
+                SetDocumentProp(DocumentAttributes.CYRIVIK_CHECKSUM, fso.FileHash, TheDocumentObject);
                 // The properties are written to the active document. SaveMySelf marks it unsaved
                 // first so that the host writes them to disk even when nothing else changed.
                 SaveMySelf();
@@ -217,15 +218,15 @@ namespace TorraTro
 
                 if (impart)
                 {
-                    SetDocumentProp("Cyrivik Tag", fso.FolderId + ":" + fso.Id + ":" + fso.ShareId + ":" + fso.FileSystemType.ToString(), obj);
-                    SetDocumentProp("Cyrivik File Name", fso.DocumentFullname, obj);
-                    SetDocumentProp("Cyrivik Created By", fso.CreatedBy, obj);
-                    SetDocumentProp("Cyrivik Creation Date", fso.CreatedOn.ToString(), obj);
-                    SetDocumentProp("Cyrivik Last Modified By", fso.LastModifiedBy, obj);
-                    SetDocumentProp("Cyrivik Last Modified Date", fso.LastModified.ToString(), obj);
-                    SetDocumentProp("Cyrivik Downlaod Date", DateTime.Now.ToString(), obj);
-                    SetDocumentProp("Cyrivik Document Version", fso.ObjectVersion.ToString(), obj);
-                    SetDocumentProp("Cyrivik Document Signature", fso.FileHash, obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_TAG, fso.FolderId + ":" + fso.Id + ":" + fso.ShareId + ":" + fso.FileSystemType.ToString(), obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_FILE_NAME, fso.DocumentFullname, obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_CREATED_BY, fso.CreatedBy, obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_CREATION_DATE, fso.CreatedOn.ToString(), obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_LAST_MOD_BY, fso.LastModifiedBy, obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_LAST_MOD_DATE, fso.LastModified.ToString(), obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_DOWNLOAD_DATE, DateTime.Now.ToString(), obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_DOC_VERSION, fso.ObjectVersion.ToString(), obj);
+                    SetDocumentProp(DocumentAttributes.CYRIVIK_CHECKSUM, fso.FileHash, obj);
                     // SaveMySelf saves the active document, not obj. This relies on the document
                     // that was just opened being the active one.
                     SaveMySelf();
@@ -394,46 +395,46 @@ namespace TorraTro
 
 
             // Determine if all proprty is indeed exist or not
-            if (GetDocumentPropValue("Cyrivik Document Signature", customProps as DocumentProperties) == null)
+            if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_CHECKSUM, customProps as DocumentProperties) == null)
                 IsComplete = false;
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Created By", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_CREATED_BY, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Creation Date", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_CREATION_DATE, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Document Version", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_DOC_VERSION, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Downlaod Date", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_DOWNLOAD_DATE, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik File Name", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_FILE_NAME, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Last Modified By", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_LAST_MOD_BY, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Last Modified Date", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_LAST_MOD_DATE, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
             if (IsComplete)
             {
-                if (GetDocumentPropValue("Cyrivik Tag", customProps as DocumentProperties) == null)
+                if (GetDocumentPropValue(DocumentAttributes.CYRIVIK_TAG, customProps as DocumentProperties) == null)
                     IsComplete = false;
             }
 
