@@ -219,7 +219,7 @@ namespace Cyrivik.APICore.HelperExtensions
 
             // If the named container does not exist, the provider creates a new key pair in it.
             // Text encrypted elsewhere then cannot be decrypted with that key.
-            CspParameters cspParams = new CspParameters((int)PROV_RSA_FULL);
+            CspParameters cspParams = new CspParameters(PROV_RSA_FULL);
             cspParams.KeyContainerName = publicKey;
             cspParams.ProviderName = MS_STRONG_PROV;
 
@@ -262,7 +262,7 @@ namespace Cyrivik.APICore.HelperExtensions
             }
 
             // No container name is set because the key is loaded from the XML text below.
-            CspParameters cspParams = new CspParameters((int)PROV_RSA_FULL);
+            CspParameters cspParams = new CspParameters(PROV_RSA_FULL);
 
             try
             {
@@ -294,7 +294,7 @@ namespace Cyrivik.APICore.HelperExtensions
             if (string.IsNullOrEmpty(privateKey))
                 throw new ArgumentNullException("You must provide the name of the registry key for the public key");
 
-            CspParameters cspParams = new CspParameters((int)PROV_RSA_FULL);
+            CspParameters cspParams = new CspParameters(PROV_RSA_FULL);
             cspParams.KeyContainerName = privateKey;
             cspParams.ProviderName = MS_STRONG_PROV;
 
@@ -332,7 +332,7 @@ namespace Cyrivik.APICore.HelperExtensions
                 privateKeyText = streamReader.ReadToEnd();
             }
 
-            CspParameters cspParams = new CspParameters((int)PROV_RSA_FULL);
+            CspParameters cspParams = new CspParameters(PROV_RSA_FULL);
             cspParams.ProviderName = MS_STRONG_PROV;
 
             try

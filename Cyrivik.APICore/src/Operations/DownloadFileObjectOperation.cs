@@ -120,7 +120,7 @@ namespace Cyrivik.APICore.Operations
                 };
 
                 String bucket = _Bucket.ToString();
-                String URL = MyDownload.BuildS3RequestURL(true, Properties.Settings.Default.S3URL, bucket.ToString(), DownloadFileName.ToString(), "");
+                String URL = MyDownload.BuildS3RequestURL(true, Properties.Settings.Default.S3URL, bucket, DownloadFileName, "");
 
                 // Our HTTP Method
                 String Method = "GET";
@@ -138,11 +138,9 @@ namespace Cyrivik.APICore.Operations
                 AmazonHeaders.Add("x-amz-date", DateTime.UtcNow.ToString("r"));
 
                 //Get Authorization
-                string authorizationValue = "";
-
                 // The signature covers the URL, method and date header, so none of these may
                 // change after this call.
-                authorizationValue = MyDownload.GetS3AuthorizationValue(URL, Method, AmazonHeaders, MyAWSAccessKeyId.ToString(), MyAWSSecretKey.ToString());
+                string authorizationValue = MyDownload.GetS3AuthorizationValue(URL, Method, AmazonHeaders, MyAWSAccessKeyId, MyAWSSecretKey);
 
                 //Set Authorization
                 AmazonHeaders.Add("Authorization", authorizationValue);

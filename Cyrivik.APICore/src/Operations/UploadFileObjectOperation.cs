@@ -210,12 +210,11 @@ namespace Cyrivik.APICore.Operations
 
                     // Upload to S3
 
-                    String UploadURL = MyUpload.BuildS3RequestURL(true, Settings.Default.S3URL, this._Bucket.ToString(), UpdatedFileName.ToString(), "");
+                    String UploadURL = MyUpload.BuildS3RequestURL(true, Settings.Default.S3URL, this._Bucket, UpdatedFileName, "");
                     String FullLocalFilename = _FileToUpload.FullName;
                     String UploadRequestMethod = "PUT";
-                    String BucketName = this._Bucket.ToString();
-                    String AWSAccessKeyID = this._AWSAccessKey.ToString();
-                    String AWSSecretAccessKey = this._AWSSecretKey.ToString();
+                    String AWSAccessKeyID = this._AWSAccessKey;
+                    String AWSSecretAccessKey = this._AWSSecretKey;
 
                     // Create request headers
 
@@ -231,17 +230,17 @@ namespace Cyrivik.APICore.Operations
                     CalculateHash calc = new CalculateHash();
                     // The whole file is read once here to hash it, before the upload reads it
                     // again.
-                    string MD5 = calc.CalculateMD5FromFile(FullLocalFilename.ToString());
+                    string MD5 = calc.CalculateMD5FromFile(FullLocalFilename);
                     RequestHeaders.Add("Content-MD5", MD5);
 
-                    String AWSAuthorizationHeader = MyUpload.GetS3AuthorizationValue(UploadURL, UploadRequestMethod, RequestHeaders, AWSAccessKeyID.ToString(), AWSSecretAccessKey.ToString());
+                    String AWSAuthorizationHeader = MyUpload.GetS3AuthorizationValue(UploadURL, UploadRequestMethod, RequestHeaders, AWSAccessKeyID, AWSSecretAccessKey);
 
                     // Authorization is added only after signing, because it holds the signature
                     // itself.
                     RequestHeaders.Add("Authorization", AWSAuthorizationHeader);
 
                     // Returns false on failure. ErrorDescription then holds the reason.
-                    IsSuccessful = MyUpload.UploadFile(UploadURL, UploadRequestMethod, RequestHeaders, FullLocalFilename.ToString());
+                    IsSuccessful = MyUpload.UploadFile(UploadURL, UploadRequestMethod, RequestHeaders, FullLocalFilename);
 
 
                     // If AWS S3 upload succeeds
@@ -272,7 +271,6 @@ namespace Cyrivik.APICore.Operations
 
                                 String finalAPIResult = finalApiPoster.Post();
 
-                                serviceAPIResultJsonObj = new JObject();
                                 serviceAPIResultJsonObj = JObject.Parse(finalAPIResult);
 
                                 // Success is recognised only by this exact text in the reply
