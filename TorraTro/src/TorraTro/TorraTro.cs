@@ -36,17 +36,12 @@ namespace TorraTro
 
         private void SaveWord(bool saveAs)
         {
-            try
-            {
-                // Word is saved in place before the upload so that the file at FullName holds the
-                // current content.
-                WordApp.ActiveDocument.Save();
-                string savePath = WordApp.ActiveDocument.FullName;
-                SaveToCyrivik(savePath, saveAs);
-            }
-            // SaveCurrentDocument reports the failure, or ends quietly when the first save was
-            // cancelled.
-            catch (Exception) { throw; }
+            // Word is saved in place before the upload so that the file at FullName holds the
+            // current content. A failure goes on to SaveCurrentDocument, which reports it, or ends
+            // quietly when the first save was cancelled.
+            WordApp.ActiveDocument.Save();
+            string savePath = WordApp.ActiveDocument.FullName;
+            SaveToCyrivik(savePath, saveAs);
         }
 
         private void SavePowerPoint(bool saveAs)
